@@ -10,7 +10,7 @@ public class GameManager : MonoBehaviour
 {
     public static GameManager instance;
 
-    int level;
+    int level = 1;
 
     public event Action LevelPassed;
     void Awake()
@@ -49,7 +49,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Level 2 opens Livello3 and level 3 opens Livello2; level 0 or above 6 loads nothing but
+    /// Level 2 opens Livello3 and level 3 opens Livello2; a level above 6 loads nothing but
     /// applause still plays.
     /// </summary>
     public void OpenLevelInOrder()
