@@ -86,7 +86,7 @@ namespace UnityEngine
         public GameObject gameObject;
         internal bool awake, started;
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public override string name => gameObject.name;
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
         public T GetComponentInParent<T>() where T : Component => gameObject.GetComponentInParent<T>();
         public bool CompareTag(string tag) => gameObject.tag == tag;
