@@ -201,7 +201,7 @@ namespace UnityEngine
         static void Each(string methodName)
         {
             foreach (var component in all.ToArray())
-                if (component.started && !component.destroyed && component.gameObject.activeInHierarchy)
+                if (component.started && component.gameObject.activeInHierarchy)
                     component.Send(methodName);
         }
 
