@@ -41,10 +41,10 @@ public class GameManager : MonoBehaviour
     /// Sets level to the passed level plus one; the event fires before the update, so handlers
     /// still see the old level.
     /// </summary>
-    public void PassLevel(int livelloAttutale)
+    public void PassLevel(int livelloAttuale)
     {
         if (LevelPassed != null) { LevelPassed(); }
-        level = livelloAttutale + 1;
+        level = livelloAttuale + 1;
         AudioManager.instance.Play("Curtains");
     }
 
